@@ -10,7 +10,7 @@ using System.Threading.Tasks;
 
 public static class Catalog
 {
-	public const int port = 8080;
+	const int port = 8080;
 	static string data = Path.Combine(AppContext.BaseDirectory, "data");
 
 	static void Main(string[] args)
