@@ -12,6 +12,7 @@ public static class Catalog
 {
 	const int port = 8080;
 	static string data = Path.Combine(AppContext.BaseDirectory, "data");
+	static string[] rows = File.ReadAllLines(Path.Combine(data, "gatos.txt"));
 
 	static void Main(string[] args)
 	{
@@ -40,7 +41,6 @@ public static class Catalog
 	{
 		var path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath).TrimStart('/');
 		var query = context.Request.QueryString["pesquisa"] ?? "";
-		var rows = File.ReadAllLines(Path.Combine(data, "gatos.txt"));
 		var file = Path.Combine(data, path);
 		byte[] body = new byte[0];
 		if (path == "aplicativos/gatos/display.php")
