@@ -89,6 +89,7 @@ highscoreURL = "";
 		 if (hs_get.error != null)
 		    {
 				print( "erro..: " + hs_get.error );
+				isLoading = false;
 		    }
 		 else
 			{

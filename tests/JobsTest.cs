@@ -219,6 +219,13 @@ public class JobsTest : IDisposable
 		Click("search");
 		Assert.Empty(search.buttons);
 		Assert.Equal("Nenhum Resultado", TextOf(search.info));
+		// A search that fails ends its loading, and the next one runs.
+		catalog.Stop();
+		Click("search");
+		catalog = Catalog.Start(port);
+		Scene.Type("search_field", "A");
+		Click("search");
+		Assert.NotEmpty(search.buttons);
 	}
 
 	[Fact]
