@@ -373,6 +373,7 @@ public float timeToDownload;
 					{
 						connection_error = true;
 						print( "erro..: " + imgs.error );
+						imagens.Add(null);
 					}
 					else
 					{

@@ -74,6 +74,13 @@ public class JobsTest : IDisposable
 		Assert.Equal(1, list.scroller.GetComponent<Scrollbar>().value);
 		Assert.Equal(rows.Take(6).Select((r, k) => breeds[k] + " " + 10 * (k + 1) + " " + r.Substring(r.IndexOf('@') + 1)),
 			Items.Select(i => TextOf(i.GetChild(0)) + " " + WidthOf(i.GetChild(1)) + " " + string.Join("@", i.GetComponent<Button_>().dicionario.Values)));
+		// A thumbnail that fails leaves its breed without an image, the others still paired with theirs.
+		var thumb = Path.Combine(AppContext.BaseDirectory, "data", "aplicativos", "gatos", "imagens", "bengal", "bengal.jpg");
+		File.Move(thumb, thumb + ".hidden");
+		try { Click("next"); Click("prev"); }
+		finally { File.Move(thumb + ".hidden", thumb); }
+		Assert.Equal(breeds.Take(6).Select((n, k) => n + " " + (k == 2 ? "" : 10 * (k + 1))),
+			Items.Select(i => TextOf(i.GetChild(0)) + " " + i.GetChild(1).GetComponent<Image>().overrideSprite?.texture.width));
 	}
 
 	[Fact]
