@@ -40,6 +40,7 @@ public class sociais_ : MonoBehaviour {
 	public void hide()
 	{
 		parent.gameObject.SetActive(false);
+		showed = false;
 
 	}
 	

@@ -198,6 +198,8 @@ public class JobsTest : IDisposable
 		Click("social");
 		Click("hide");
 		Assert.False(links.activeSelf);
+		Click("social");
+		Assert.True(links.activeSelf);
 		Assert.Equal(new[] { "facebook.com/SampleMaker", "youtube.com/user/SampleMaker", "plus.google.com/+SampleMaker", "soundcloud.com/samplemusician" },
 			output.ToString().Split('\n').Where(l => l.StartsWith("open https://")).Select(l => l.Substring(13).Replace("www.", "")));
 	}
