@@ -118,7 +118,7 @@ highscoreURL = "";
 					sprites.Add(sprite);
 					}
 
-					isLoading = false;;
+					isLoading = false;
 					
 					for(int s = 0; s < sprites.Count;s++)
 					{			

@@ -124,7 +124,7 @@ public float timeToDownload;
 				scroolzero = 0;
 				if (timeToDownload < timeToDownloadOut)
 				{
-					timeToDownload += 1 * Time.deltaTime;
+					timeToDownload += Time.deltaTime;
 				}
 				else if (!connection_error)
 				{
@@ -381,7 +381,7 @@ public float timeToDownload;
 					imagens.Add(sprite);
 					}
 				}
-				isLoading = false;;
+				isLoading = false;
 			 }
 			
 		     if (!isLoading)
