@@ -58,7 +58,6 @@ public bool err;
 	
 	public void show () {
 		if (!isLoading) {
-highscoreURL = "";
 			highscoreURL = displayURL + "?pesquisa="+WWW.EscapeURL(pesquisa.GetComponent<Text>().text);
 		 StartCoroutine(GetData());
 						deleteButtons ();
@@ -104,9 +103,7 @@ highscoreURL = "";
 				
 				for(int i = 0; i < lista.Count;i++)
 				{
-					string id = lista[i].Split(',')[0];
 					string name = lista[i].Split(',')[1];
-					string txt = lista[i].Split(',')[2];
 					string img = lista[i].Split(',')[3];
 					string snd = lista[i].Split(',')[4];
 					imgsURL.Add(img);

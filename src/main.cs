@@ -11,7 +11,6 @@ public int y_ = 10;
 	void Start () {
 
 		RectTransform rTransform = gameObject.GetComponent<RectTransform>();
-		Vector2 sizeDelta = rTransform.sizeDelta;
 		Vector2 offsetMin = rTransform.offsetMin;
 		
 		

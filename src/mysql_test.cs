@@ -355,7 +355,6 @@ public float timeToDownload;
 				{
 					
 					
-					string id = strings[count].Split('@')[0];
 					string nome = strings[count].Split('@')[1];
 					string texto = strings[count].Split('@')[2];
 					string imagem = strings[count].Split('@')[3];

@@ -131,7 +131,7 @@ namespace UnityEngine
 
 	public class RectTransform : Transform
 	{
-		public Vector2 sizeDelta, offsetMin;
+		public Vector2 offsetMin;
 		public Vector2 anchoredPosition => new Vector2(localPosition.x, localPosition.y);
 	}
 
