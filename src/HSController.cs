@@ -82,22 +82,22 @@ public bool err;
 	
 	IEnumerator GetData()
 	{	
-	     WWW hs_get = new WWW(highscoreURL);
-		     yield return hs_get;
+	     WWW request = new WWW(highscoreURL);
+		     yield return request;
 		  
-		 if (hs_get.error != null)
+		 if (request.error != null)
 		    {
-				print( "erro..: " + hs_get.error );
+				print( "erro..: " + request.error );
 				isLoading = false;
 		    }
 		 else
 			{
 
-				strings.AddRange(Regex.Split(hs_get.text, "<br>"));
+				strings.AddRange(Regex.Split(request.text, "<br>"));
 				for(int i = 0; i < strings.Count;i++)
 				{
-					string fx = strings[i] as string;
-						if (fx != string.Empty) { lista.Add(fx); }
+					string line = strings[i] as string;
+						if (line != string.Empty) { lista.Add(line); }
 					 }
 
 				
@@ -123,16 +123,16 @@ public bool err;
 						
 						GameObject but = Instantiate(button.gameObject);
 						but.transform.GetChild(1).GetComponent<Image>().overrideSprite = sprites[s];
-						Vector3 bup = new Vector3(0,15,0);
-						bup.y -= s * 20;
-						but.transform.position = bup;
+						Vector3 position = new Vector3(0,15,0);
+						position.y -= s * 20;
+						but.transform.position = position;
 						but.transform.parent = canvas;
 						but.transform.localScale = new Vector3(1,1,1);
 						buttons.Add(but);
 						but.transform.GetChild(0).GetComponentInChildren<Text>().text = names[s];
 						}
 					
-				 if (hs_get.text == null || hs_get.text == string.Empty){err = true;}
+				 if (request.text == null || request.text == string.Empty){err = true;}
 				 else{err = false;}
 				
 				

@@ -26,11 +26,11 @@ public int y_ = 10;
 				b = Instantiate(button.gameObject);
 				b.transform.parent = transform;
 				b.transform.localScale = new Vector3(1,1,1);
-				Vector3 bup = new Vector3(-230,323,0);
-				bup.x += x * 230;
-				bup.y -= y * 230;
+				Vector3 position = new Vector3(-230,323,0);
+				position.x += x * 230;
+				position.y -= y * 230;
 
-				b.transform.localPosition = bup;
+				b.transform.localPosition = position;
 
 
 				}

@@ -331,22 +331,22 @@ public float timeToDownload;
 		 connection_error = false;
 		
 		 
-		  WWW hs_get = new WWW(displayURL);
-		     yield return hs_get;
+		  WWW request = new WWW(displayURL);
+		     yield return request;
 		  
-		 if (hs_get.error != null)
+		 if (request.error != null)
 		    {
 		 			connection_error = true;
-					print( "erro..: " + hs_get.error );
+					print( "erro..: " + request.error );
 		    }
 		 else
 			{
 
-				for(int i = 0;i < Regex.Split (hs_get.text, "<br>").Length;i++)
+				for(int i = 0;i < Regex.Split (request.text, "<br>").Length;i++)
 				{
-					if (Regex.Split (hs_get.text, "<br>")[i] != string.Empty)
+					if (Regex.Split (request.text, "<br>")[i] != string.Empty)
 					{
-						strings.Add(Regex.Split (hs_get.text, "<br>")[i]);
+						strings.Add(Regex.Split (request.text, "<br>")[i]);
 					}
 				}
 
@@ -394,9 +394,9 @@ public float timeToDownload;
 						
 						GameObject but = Instantiate(button.gameObject);
 						but.transform.GetChild(1).GetChild(1).GetComponent<Image>().overrideSprite = imagens[s];
-						Vector3 bup = new Vector3(-2,35,0);
-						bup.y -= s * 18;
-						but.transform.position = bup;
+						Vector3 position = new Vector3(-2,35,0);
+						position.y -= s * 18;
+						but.transform.position = position;
 						but.transform.SetParent(canvas);
 						but.transform.localScale = new Vector3(1,1,1);
 						buttons.Add(but);
@@ -417,7 +417,7 @@ public float timeToDownload;
 
 			if (!connection_error) {
 
-						if (hs_get.text == null || hs_get.text == string.Empty) {
+						if (request.text == null || request.text == string.Empty) {
 							err = true;
 				
 			} else {
